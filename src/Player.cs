@@ -38,6 +38,7 @@ public class Player : MonoBehaviour
 
 	protected virtual void Start()
 	{
+		createNameBoard();
 	}
 
 	protected virtual void Update()

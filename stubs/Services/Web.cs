@@ -35,7 +35,7 @@ namespace UnityEngine
 		{
 			while (path.StartsWith("//")) path = path.Substring(1);
 			if (path.Length > 2 && path[0] == '/' && path[2] == ':') path = path.Substring(1);
-			try { data = File.ReadAllBytes(path); } catch (Exception e) { failure = "Couldn't open file " + path + " (" + e.Message + ")"; }
+			try { data = File.ReadAllBytes(path); } catch (Exception) { failure = "Couldn't open file " + path; }
 			received = 1;
 			done = true;
 		}
