@@ -22,6 +22,10 @@ public static class Program
 		}
 		if (!Application.quitRequested)
 			Application.Quit();
+		// The player shuts down: every object is destroyed (UserData saves itself in OnDestroy).
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+			if (t.parent == null)
+				UnityEngine.Object.DestroyImmediate(t.gameObject);
 	}
 
 	/// One input line: click|press|release <object>, key <KeyCode>, wait <seconds>, scene|push <Name>, labels, quit.

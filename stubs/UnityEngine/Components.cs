@@ -25,8 +25,8 @@ namespace UnityEngine
 		public AudioClip lastOneShot;
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
-		public void PlayOneShot(AudioClip c) { lastOneShot = c; }
+		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; isPlaying |= c != null; }
+		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 	}
 
 	public class Material : Object
