@@ -55,10 +55,13 @@ public static class Program
 			Engine.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture), frameTime);
 			break;
 		case "scene":
-			Director.replaceScene(arg);
-			break;
 		case "push":
-			Director.pushScene(arg);
+			if (w[0] == "scene")
+				Director.replaceScene(arg);
+			else
+				Director.pushScene(arg);
+			// The scene is built at the end of this frame and started in the next, before more input.
+			Engine.Step(frameTime);
 			break;
 		case "labels":
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())

@@ -60,7 +60,7 @@ public class AppTests : GameTest
 		Assert.Null(find("LaunchSceneController"));
 		AudioSource sound = AudioPlayer.current.soundPlayer;
 		AudioPlayer.current.playSound("HitEnemy");
-		host("push SettingScene", "");
+		host("push SettingScene");
 		Assert.False(sound.isPlaying);
 		Assert.NotNull(settings);
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<UIRoot>().Length);
@@ -141,7 +141,7 @@ public class AppTests : GameTest
 	public void settings_showStored_sensitivityAndSoundKept_backPops()
 	{
 		launch();
-		host("push SettingScene", "");
+		host("push SettingScene");
 		UILabel label = settings.sensitivityLabel;
 		Assert.Equal("3", label.text);
 		Assert.True(settings.soundToggle.value);
@@ -158,7 +158,7 @@ public class AppTests : GameTest
 		Assert.Null(settings);
 		Assert.NotNull(find("UI Root"));
 		restart();
-		host("push SettingScene", "");
+		host("push SettingScene");
 		Assert.Equal("4", settings.sensitivityLabel.text);
 		Assert.False(settings.soundToggle.value);
 		host("click SenAddBtn");
@@ -173,7 +173,7 @@ public class AppTests : GameTest
 	{
 		launch();
 		PlayerPrefs.SetInt(Setting.kSensitivtyKey, 6);
-		host("push SettingScene", "", "click SenAddBtn");
+		host("push SettingScene", "click SenAddBtn");
 		Assert.Equal("6", settings.sensitivityLabel.text);
 		for (int i = 0; i < 6; i++)
 			host("click SenReduceBtn");
@@ -185,7 +185,7 @@ public class AppTests : GameTest
 		Assert.True(logged("RestorePurchases FAIL. Not supported on this platform"));
 		host("click BackBtn");
 		Application.platform = RuntimePlatform.IPhonePlayer;
-		host("push SettingScene", "");
+		host("push SettingScene");
 		Assert.True(settings.restoreBtn.activeSelf);
 	}
 
