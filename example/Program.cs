@@ -22,6 +22,10 @@ public static class Program
 		}
 		if (!Application.quitRequested)
 			Application.Quit();
+		// The player shuts down: every object is destroyed (UserData saves itself in OnDestroy).
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+			if (t.parent == null)
+				UnityEngine.Object.DestroyImmediate(t.gameObject);
 	}
 
 	/// One input line: click|press|release <object>, key <KeyCode>, wait <seconds>, scene|push <Name>, labels, quit.
@@ -51,10 +55,13 @@ public static class Program
 			Engine.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture), frameTime);
 			break;
 		case "scene":
-			Director.replaceScene(arg);
-			break;
 		case "push":
-			Director.pushScene(arg);
+			if (w[0] == "scene")
+				Director.replaceScene(arg);
+			else
+				Director.pushScene(arg);
+			// The scene is built at the end of this frame and started in the next, before more input.
+			Engine.Step(frameTime);
 			break;
 		case "labels":
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
