@@ -91,6 +91,7 @@ public static partial class Scenes
 		c.restoreBtn = button("RestoreBtn", ui, 0, -200);
 		c.sensitivityLabel = label("SensitivityLabel", ui, 0, 0);
 		c.soundToggle = button("SoundToggle", ui, 0, 120).AddComponent<UIToggle>();
+		c.soundToggle.value = true;
 		c.soundToggle.onChange.Add(new EventDelegate(c, "onSoundToggleChange"));
 	}
 }
