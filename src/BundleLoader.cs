@@ -50,8 +50,6 @@ public class BundleLoader : MonoBehaviour
 	public IEnumerator loadBundle(kBundleType type, int version, string urlStr)
 	{
 		WWW response = new WWW(urlStr);
-		// Read right after the request is created, before it finishes downloading.
-		bundles[type] = response.assetBundle;
 		while(!response.isDone)
 		{
 			currentProgress = response.progress;
@@ -59,6 +57,7 @@ public class BundleLoader : MonoBehaviour
 			// Progress is only updated while loading; it is not set to 1 here when done.
 			yield return 1;
 		}
+		bundles[type] = response.assetBundle;
 		
 		// response was created above, so this branch is never taken.
 		if(null == response) {

@@ -188,9 +188,6 @@ public class GameCenterController : MonoBehaviour
 		{
 			{"CgkIlbbtpvcbEAIQAw", 100},
 			{"CgkIlbbtpvcbEAIQBA", 300},
-			{"", 1000},
-			{"", 3000},
-			{"", 10000},
 		};
 
 		Social.LoadAchievements((IAchievement[] achievements) => {
