@@ -45,6 +45,7 @@ public class Enemy : Player
 		}
 		initShadow();
 		adjustNameBoardHeight(height);
+		Debug.Log(string.Format("enemy {0} created", enemyType));
 	}
 
 	public void hurtOnce(int damage, bool headShot, bool instantKill)
