@@ -37,6 +37,7 @@ namespace UnityEngine
 			Application.platform = RuntimePlatform.LinuxPlayer;
 			UnityEngine.SceneManagement.SceneManager.reset();
 			Physics.overlaps.Clear();
+			Physics.contacts.Clear();
 			foreach (System.Action a in onReset.ToArray())
 				a();
 		}

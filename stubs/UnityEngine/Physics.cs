@@ -11,8 +11,8 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-		// ray distance to this collider, or -1
-		internal virtual float raycast(Vector3 origin, Vector3 dir, Vector3 grow) => -1;
+		// ray distance to this collider, or -1; a ray from inside counts only when fromInside (sweeps)
+		internal virtual float raycast(Vector3 origin, Vector3 dir, Vector3 grow, bool fromInside = true) => -1;
 	}
 
 	public class BoxCollider : Collider
@@ -40,12 +40,14 @@ namespace UnityEngine
 			}
 		}
 
-		internal override float raycast(Vector3 origin, Vector3 dir, Vector3 grow)
+		internal override float raycast(Vector3 origin, Vector3 dir, Vector3 grow, bool fromInside = true)
 		{
 			Quaternion inv = Quaternion.Inverse(transform.rotation);
 			Vector3 o = inv * (origin - transform.TransformPoint(center)), d = inv * dir, h = half(grow);
 			float tmin = 0, tmax = float.MaxValue;
+			bool inside = true;
 			for (int i = 0; i < 3; i++) {
+				inside &= o[i] > -h[i] && o[i] < h[i];
 				if (Mathf.Abs(d[i]) < 1e-8f) {
 					if (o[i] < -h[i] || o[i] > h[i])
 						return -1;
@@ -58,7 +60,7 @@ namespace UnityEngine
 				if (tmin > tmax)
 					return -1;
 			}
-			return tmin;
+			return inside && !fromInside ? -1 : tmin;
 		}
 	}
 
@@ -97,7 +99,7 @@ namespace UnityEngine
 
 	public static class LayerMask
 	{
-		static string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Environment" };
+		static string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Environment", "Bullet" };
 		public static int NameToLayer(string n) => System.Array.IndexOf(names, n);
 		public static string LayerToName(int l) => l >= 0 && l < names.Length ? names[l] : "";
 		public static int GetMask(params string[] n) { int m = 0; foreach (string s in n) m |= 1 << NameToLayer(s); return m; }
@@ -107,7 +109,10 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public const int DefaultRaycastLayers = -5;
-		internal static HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>();
+		internal static HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>(), contacts = new HashSet<(Collider, Collider)>();
+
+		// the project's collision matrix: bullets pass through each other
+		static bool ignores(Collider a, Collider b) => a.gameObject.layer == 10 && b.gameObject.layer == 10;
 
 		static List<Collider> colliders()
 		{
@@ -130,7 +135,7 @@ namespace UnityEngine
 			foreach (Collider c in colliders()) {
 				if ((layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
-				float t = c.raycast(ray.origin, ray.direction, Vector3.zero);
+				float t = c.raycast(ray.origin, ray.direction, Vector3.zero, false);
 				if (t >= 0 && t <= best) {
 					best = t;
 					found = true;
@@ -165,6 +170,7 @@ namespace UnityEngine
 		internal static void step(float dt)
 		{
 			List<Collider> all = colliders();
+			HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 			foreach (GameObject go in Engine.objects.ToArray()) {
 				Rigidbody rb = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
 				if (rb == null || rb.isKinematic)
@@ -175,26 +181,33 @@ namespace UnityEngine
 				rb.force = Vector3.zero;
 				Vector3 move = rb.velocity * dt;
 				float len = move.magnitude;
+				Collider own = null, hit = null;
 				if (len > 0) {
 					Vector3 dir = move / len;
-					Collider own = null, hit = null;
 					float best = len;
 					foreach (Collider c in go.GetComponentsInChildren<Collider>())
 						if (c.enabled)
 							foreach (Collider o in all) {
-								if (o.transform.IsChildOf(go.transform) || o.isTrigger || c.isTrigger)
+								if (o.transform.IsChildOf(go.transform) || o.isTrigger || c.isTrigger || ignores(c, o))
 									continue;
 								float t = o.raycast(c.bounds.center, dir, c.bounds.extents);
 								if (t >= 0 && t <= best) { best = t; own = c; hit = o; }
 							}
 					rb.transform.position += dir * best;
-					if (hit != null) {
-						rb.velocity = Vector3.zero;
-						message(own, hit, "OnCollisionEnter", false);
-						message(hit, own, "OnCollisionEnter", false);
-					}
+				} else
+					// at rest: a new overlap (e.g. after being placed into a box) is a contact too
+					foreach (Collider c in go.GetComponentsInChildren<Collider>())
+						foreach (Collider o in all)
+							if (c.enabled && !c.isTrigger && !o.isTrigger && !o.transform.IsChildOf(go.transform) && !ignores(c, o)
+								&& c.bounds.Intersects(o.bounds) && touching.Add((c, o)) && !contacts.Contains((c, o)) && hit == null) { own = c; hit = o; }
+				if (hit != null) {
+					touching.Add((own, hit));
+					rb.velocity = Vector3.zero;
+					message(own, hit, "OnCollisionEnter", false);
+					message(hit, own, "OnCollisionEnter", false);
 				}
 			}
+			contacts = touching;
 			// triggers: pairs overlapping where one is a trigger and one has a rigidbody
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			all = colliders();
