@@ -15,6 +15,7 @@ public static partial class Scenes
 		Camera cam = add<Camera>("MainCamera");
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0, 6, 0);
+		cam.transform.eulerAngles = new Vector3(8, 0, 0);
 		c.gameCamera = cam.gameObject.AddComponent<FirstPersonCamera>();
 		c.gameCamera.rotate.canRotate = true;
 		c.gameCamera.rotate.limitX = c.gameCamera.rotate.limitY = true;

@@ -52,6 +52,8 @@ public static class Program
 			break;
 		case "scene":
 			Director.replaceScene(arg);
+			// loads at this frame's end; the loop's next frame runs its Start before the next input, as in Unity
+			Engine.Step(frameTime);
 			break;
 		case "push":
 			Director.pushScene(arg);

@@ -53,6 +53,7 @@ public class Enemy : Player
 			return;
 		}
 		hp = Mathf.Max(hp - damage, 0);
+		Debug.Log(string.Format("enemy {0} hurt {1}{2}, hp {3}", enemyType, damage, headShot ? " (head)" : "", hp));
 		if (null != nameBoard) {
 			nameBoard.showDamageByPlayer(damage, false, headShot);
 			nameBoard.setHpPercent(hpMax > 0 ? (float)hp / hpMax : 0f);
