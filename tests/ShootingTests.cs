@@ -114,6 +114,7 @@ public class ShootingTests : GameTest
 		round();
 		Enemy a = enemy(0, 30), b = enemy(-4, 30), c1 = enemy(4, 30), d = enemy(4, 37), e = enemy(-9, 30);
 		Engine.Step(dt);
+		// table chances set to 1 so each hit brings the speciality; put back after
 		GunManager m = GunManager.sharedManager();
 		object[] chances = new object[7];
 		for (int id = 102; id <= 106; id++) {
