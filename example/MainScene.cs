@@ -34,8 +34,8 @@ public static partial class Scenes
 		c.myBase = add<MyBase>("Base", null, environmentLayer);
 		c.myBase.hp = c.myBase.hpMax = 100;
 		BoxCollider baseBox = c.myBase.gameObject.AddComponent<BoxCollider>();
-		baseBox.center = new Vector3(0, 2.5f, 0);
-		baseBox.size = new Vector3(4, 5, 4);
+		baseBox.center = new Vector3(0, 2, 0);
+		baseBox.size = new Vector3(1, 4, 1);
 		BoxCollider ground = add<BoxCollider>("Ground", null, environmentLayer);
 		ground.center = new Vector3(0, -0.5f, 0);
 		ground.size = new Vector3(200, 1, 200);
