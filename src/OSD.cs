@@ -51,9 +51,7 @@ public class OSD : MonoBehaviour
 	{
 		if(null!=btn2Block)
 		{
-			// The handler receives btn1, not the pressed button, so callers cannot tell which
-			// button by this argument.
-			btn2Block(btn1);
+			btn2Block(btn2);
 		}
 		else
 		{
