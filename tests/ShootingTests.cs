@@ -64,7 +64,7 @@ public class ShootingTests : GameTest
 	string lastSound => AudioPlayer.current.soundPlayer.lastOneShot.name;
 
 	[Fact]
-	public void Fire_button_shoots_at_the_interval_along_the_aim_and_head_hits_count_twice()
+	public void fireButtonShootsAtTheIntervalAlongTheAimAndHeadHitsCountTwice()
 	{
 		round();
 		Enemy e = enemy(0, 20);
@@ -87,7 +87,7 @@ public class ShootingTests : GameTest
 	}
 
 	[Fact]
-	public void Body_hits_explosions_and_non_ballistic_bullets_hurt_as_the_gun_says_and_misses_come_back()
+	public void bodyHitsExplosionsAndNonBallisticBulletsHurtAsTheGunSaysAndMissesComeBack()
 	{
 		round();
 		Enemy a = enemy(0, 30), b = enemy(3, 30), far = enemy(9, 30);
@@ -109,7 +109,7 @@ public class ShootingTests : GameTest
 	}
 
 	[Fact]
-	public void Specialities_instant_kill_slow_burn_and_splash()
+	public void specialitiesInstantKillSlowBurnAndSplash()
 	{
 		round();
 		Enemy a = enemy(0, 30), b = enemy(-4, 30), c1 = enemy(4, 30), d = enemy(4, 37), e = enemy(-9, 30);
@@ -140,7 +140,7 @@ public class ShootingTests : GameTest
 	}
 
 	[Fact]
-	public void Full_charge_and_the_skill_button_cast_the_circle_around_the_base()
+	public void fullChargeAndTheSkillButtonCastTheCircleAroundTheBase()
 	{
 		round();
 		Enemy near = enemy(0, 20), far = enemy(0, 40);
@@ -163,7 +163,7 @@ public class ShootingTests : GameTest
 	}
 
 	[Fact]
-	public void Bolt_chains_line_sweeps_rain_falls_in_waves_and_skills_end_with_the_round()
+	public void boltChainsLineSweepsRainFallsInWavesAndSkillsEndWithTheRound()
 	{
 		round();
 		Enemy first = enemy(0, 12), jump = enemy(10, 12), tooFar = enemy(30, 12), behind = enemy(0, -10);
@@ -207,7 +207,7 @@ public class ShootingTests : GameTest
 	}
 
 	[Fact]
-	public void Base_at_zero_ends_the_round_with_the_game_over_panel_and_its_buttons()
+	public void baseAtZeroEndsTheRoundWithTheGameOverPanelAndItsButtons()
 	{
 		Application.platform = RuntimePlatform.IPhonePlayer;
 		round();
@@ -254,7 +254,7 @@ public class ShootingTests : GameTest
 	}
 
 	[Fact]
-	public void Money_node_shows_the_coins_and_counts_up_to_each_change()
+	public void moneyNodeShowsTheCoinsAndCountsUpToEachChange()
 	{
 		launch();
 		UserData.current.coin = 120;
