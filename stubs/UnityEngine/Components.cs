@@ -34,7 +34,6 @@ namespace UnityEngine
 		public Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public void SetColor(string prop, Color c) { colors[prop] = c; }
 		public Color GetColor(string prop) { Color c; return colors.TryGetValue(prop, out c) ? c : Color.white; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 	}
 
 	public class Renderer : Component
@@ -93,7 +92,7 @@ namespace UnityEngine.AI
 {
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, stoppingDistance;
+		public float speed = 3.5f;
 		public bool isStopped;
 		public Vector3 destination;
 		bool hasPath;
@@ -101,7 +100,6 @@ namespace UnityEngine.AI
 		public bool SetDestination(Vector3 target) { destination = target; hasPath = true; return true; }
 		public void Stop() { isStopped = true; }
 		public void Resume() { isStopped = false; }
-		public float remainingDistance => hasPath ? Vector3.Distance(flat(transform.position), flat(destination)) : 0;
 		static Vector3 flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 
 		void Update()
@@ -109,7 +107,7 @@ namespace UnityEngine.AI
 			if (isStopped || !hasPath)
 				return;
 			Vector3 to = flat(destination) - flat(transform.position);
-			if (to.magnitude <= Mathf.Max(stoppingDistance, 1e-3f))
+			if (to.magnitude <= 1e-3f)
 				return;
 			transform.rotation = Quaternion.LookRotation(to);
 			transform.position += Vector3.ClampMagnitude(to, speed * Time.deltaTime);

@@ -81,11 +81,6 @@ namespace UnityEngine
 			if (!isAsset)
 				Engine.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type t in types)
-				AddComponent(t);
-		}
 
 		public Transform transform => _transform;
 		public GameObject gameObject => this;
@@ -102,7 +97,6 @@ namespace UnityEngine
 				Engine.activationChanged(this, !was);
 		}
 
-		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
@@ -130,22 +124,6 @@ namespace UnityEngine
 					return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (c.GetType().Name == type && !c.destroyed)
-					return c;
-			return null;
-		}
-		public T[] GetComponents<T>()
-		{
-			List<T> r = new List<T>();
-			foreach (Component c in components)
-				if (c is T t && !c.destroyed)
-					r.Add(t);
-			return r.ToArray();
-		}
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -186,23 +164,11 @@ namespace UnityEngine
 				else
 					Engine.send(c, method, value);
 		}
-		public void BroadcastMessage(string method)
-		{
-			foreach (Component c in GetComponentsInChildren<Component>())
-				Engine.send(c, method);
-		}
 
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.objects)
 				if (go.name == name && go.activeInHierarchy)
-					return go;
-			return null;
-		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.objects)
-				if (go.tag == tag && go.activeInHierarchy)
 					return go;
 			return null;
 		}
@@ -219,11 +185,9 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type t) => go.GetComponent(t);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public bool CompareTag(string t) => go.tag == t;
 		public void SendMessage(string method) { go.SendMessage(method); }
 		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
 		internal virtual bool isEnabled => true;
@@ -251,17 +215,9 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.startCoroutine(this, routine);
-		public Coroutine StartCoroutine(string method) => Engine.startCoroutine(this, (IEnumerator)Engine.send(this, method));
 		public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
 		public void StopCoroutine(IEnumerator routine) { Engine.stopCoroutines(this, routine); }
-		public void StopAllCoroutines() { Engine.stopCoroutines(this, null); }
 		public static void print(object message) { Debug.Log(message); }
-		public void Invoke(string method, float time) { Engine.startCoroutine(this, invoke(method, time)); }
-		IEnumerator invoke(string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Engine.send(this, method);
-		}
 	}
 
 	public enum Space { World, Self }
@@ -301,9 +257,6 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-		public int GetSiblingIndex() => _parent is null ? 0 : _parent.children.IndexOf(this);
-		public void SetAsLastSibling() { if (!(_parent is null)) { _parent.children.Remove(this); _parent.children.Add(this); } }
-		public void SetAsFirstSibling() { if (!(_parent is null)) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
 		public bool IsChildOf(Transform p) { for (Transform t = this; !(t is null); t = t._parent) if (t == p) return true; return false; }
 		public Transform Find(string path)
 		{
@@ -342,8 +295,6 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(div(v.x, s.x), div(v.y, s.y), div(v.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
@@ -374,18 +325,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public class ExecuteInEditMode : Attribute { }
 
 	public class ScriptableObject : Object
 	{

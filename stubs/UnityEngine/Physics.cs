@@ -101,8 +101,6 @@ namespace UnityEngine
 	{
 		static string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Environment", "Bullet" };
 		public static int NameToLayer(string n) => System.Array.IndexOf(names, n);
-		public static string LayerToName(int l) => l >= 0 && l < names.Length ? names[l] : "";
-		public static int GetMask(params string[] n) { int m = 0; foreach (string s in n) m |= 1 << NameToLayer(s); return m; }
 	}
 
 	public static class Physics
@@ -143,19 +141,6 @@ namespace UnityEngine
 				}
 			}
 			return found;
-		}
-
-		public static Collider[] OverlapSphere(Vector3 p, float r) => OverlapSphere(p, r, DefaultRaycastLayers);
-		public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask)
-		{
-			List<Collider> list = new List<Collider>();
-			foreach (Collider c in colliders()) {
-				Bounds b = c.bounds;
-				Vector3 q = new Vector3(Mathf.Clamp(p.x, b.min.x, b.max.x), Mathf.Clamp(p.y, b.min.y, b.max.y), Mathf.Clamp(p.z, b.min.z, b.max.z));
-				if ((layerMask & (1 << c.gameObject.layer)) != 0 && Vector3.Distance(p, q) <= r)
-					list.Add(c);
-			}
-			return list.ToArray();
 		}
 
 		static void message(Collider self, Collider other, string name, bool trigger)
@@ -250,9 +235,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras => FindObjectsOfType<Camera>();
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 		public float aspect => (float)Screen.width / Screen.height;
 
 		float halfHeight(float depth) => orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -279,6 +261,5 @@ namespace UnityEngine
 			Vector3 near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
 			return orthographic ? new Ray(near, transform.forward) : new Ray(transform.position, near - transform.position);
 		}
-		public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(new Vector3(v.x * Screen.width, v.y * Screen.height, 0));
 	}
 }

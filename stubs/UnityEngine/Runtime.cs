@@ -9,9 +9,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time, deltaTime;
-		public static float unscaledDeltaTime => deltaTime;
-		public static float realtimeSinceStartup => time;
-		public static int frameCount => Engine.frame;
 	}
 
 	public enum KeyCode { None, Escape, Space, Return, A, D, S, W, UpArrow, DownArrow, LeftArrow, RightArrow }
@@ -62,9 +59,7 @@ namespace UnityEngine
 		public static void LogError(object message) { write("Error: " + message); }
 		public static void LogException(Exception e) { write("Exception: " + e); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
@@ -74,9 +69,7 @@ namespace UnityEngine
 	{
 		public static string persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string dataPath => AppContext.BaseDirectory;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static bool isPlaying => true;
 		public static bool quitRequested;
 
 		public static SystemLanguage systemLanguage
@@ -136,9 +129,6 @@ namespace UnityEngine
 		public static string GetString(string key, string def = "") { string v; return all.TryGetValue(key, out v) ? v : def; }
 		public static void SetInt(string key, int v) { all[key] = v.ToString(); }
 		public static void SetFloat(string key, float v) { all[key] = v.ToString(CultureInfo.InvariantCulture); }
-		public static void SetString(string key, string v) { all[key] = v.Replace('\n', ' '); }
-		public static bool HasKey(string key) => all.ContainsKey(key);
-		public static void DeleteKey(string key) { all.Remove(key); }
 
 		public static void Save()
 		{
