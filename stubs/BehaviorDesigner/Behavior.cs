@@ -89,11 +89,11 @@ namespace BehaviorDesigner.Runtime
 		}
 
 		// Node: {"type": task class (built-ins by short name), "name": FriendlyName, "abort": AbortType,
-		// "fields": {field: value | {"shared": variable} | [..] | "Resources/path"}, "children": [node, ...]}
+		// "fields": {field: value | {"shared": variable}}, "children": [node, ...]}
 		Task node(JsonData n)
 		{
 			string typeName = (string)n["type"];
-			Type type = findType(typeName) ?? findType("BehaviorDesigner.Runtime.Tasks." + typeName);
+			Type type = Prefab.findType(typeName);
 			Task task = (Task)Activator.CreateInstance(type);
 			task.Owner = this;
 			task.FriendlyName = n.ContainsKey("name") ? (string)n["name"] : typeName;
@@ -112,6 +112,7 @@ namespace BehaviorDesigner.Runtime
 			return task;
 		}
 
+		// a SharedVariable field takes {"shared": variable} or a plain value; others as in prefabs
 		object convert(JsonData j, Type t)
 		{
 			if (typeof(SharedVariable).IsAssignableFrom(t)) {
@@ -121,30 +122,10 @@ namespace BehaviorDesigner.Runtime
 				v.SetValue(plain(j));
 				return v;
 			}
-			if (t.IsArray) {
-				Array a = Array.CreateInstance(t.GetElementType(), j.Count);
-				for (int i = 0; i < j.Count; i++)
-					a.SetValue(convert(j[i], t.GetElementType()), i);
-				return a;
-			}
-			if (typeof(UnityEngine.Object).IsAssignableFrom(t))
-				return Resources.Load((string)j);
-			if (t.IsEnum)
-				return Enum.Parse(t, (string)j);
-			return Convert.ChangeType(plain(j), t, CultureInfo.InvariantCulture);
+			return Prefab.convert(j, t, gameObject);
 		}
 
 		static object plain(JsonData j) => j.IsString ? (string)j : j.IsBoolean ? (bool)j : j.IsInt ? (int)j : j.IsLong ? (long)j : (object)(double)j;
-
-		static Type findType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-				Type t = a.GetType(name);
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
 	}
 
 	public class BehaviorTree : Behavior { }
