@@ -14,7 +14,7 @@ public class ImageLoader : MonoBehaviour {
 	}
 
     public void startLoading(string urlStr, Action<WWW> completion, Action downfail, bool isJpg) {
-		string filePath = CommonInfo.imageCachePath() + urlStr.GetHashCode();
+		string filePath = CommonInfo.imageCachePath() + Utils.md5Encrypt(urlStr);
         if (!File.Exists(filePath)) {
 			StartCoroutine(downLoadImage(urlStr, completion, downfail, isJpg));
 		} else {
@@ -25,7 +25,7 @@ public class ImageLoader : MonoBehaviour {
 	IEnumerator downLoadImage(string urlStr, Action<WWW> completion, Action fail, bool isjpg) {
 		WWW image = new WWW(urlStr);
 		yield return image;
-		string filePath = CommonInfo.imageCachePath() + urlStr.GetHashCode();
+		string filePath = CommonInfo.imageCachePath() + Utils.md5Encrypt(urlStr);
 		if (image.isDone && string.IsNullOrEmpty(image.error)) {
 			byte[] bytes;
 			if (isjpg) {
@@ -43,7 +43,7 @@ public class ImageLoader : MonoBehaviour {
 	}
 
 	public IEnumerator loadLocalImage(string urlStr, Action<WWW> completion, Action fail) {
-		string filePath = "file:///" + CommonInfo.imageCachePath() + urlStr.GetHashCode();
+		string filePath = "file:///" + CommonInfo.imageCachePath() + Utils.md5Encrypt(urlStr);
 		WWW image = new WWW(filePath);
 		yield return image;
 		if (image.isDone && string.IsNullOrEmpty(image.error)) {
@@ -56,7 +56,7 @@ public class ImageLoader : MonoBehaviour {
 	}
 
 	public void saveImageToLocal(Texture2D texture, string name) {
-		string filePath = CommonInfo.imageCachePath() + name.GetHashCode();
+		string filePath = CommonInfo.imageCachePath() + Utils.md5Encrypt(name);
 		if (File.Exists(filePath)) {
 			File.Delete(filePath);
 		}

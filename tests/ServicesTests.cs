@@ -244,10 +244,16 @@ public class ServicesTests : GameTest, IDisposable
 	public void imagesDownloadCacheAndSave()
 	{
 		byte[] png = { 137, 80, 78, 71, 1, 2, 3 };
+		string earlier = "http://localhost/earlier.png";
+		File.WriteAllBytes(CommonInfo.imageCachePath() + Utils.md5Encrypt(earlier), png);
 		launch();
 		ImageLoader loader = ImageLoader.sharedLoader();
 		WWW got = null;
 		int failed = 0;
+		loader.startLoading(earlier, w => got = w, () => failed++, false);
+		until(() => got != null || failed > 0);
+		Assert.Equal(png, got?.bytes);
+		got = null;
 		string url;
 		using (var server = new Server((r, path) => {
 			if (path == "/a.png") r.OutputStream.Write(png, 0, png.Length);
@@ -256,7 +262,7 @@ public class ServicesTests : GameTest, IDisposable
 			url = server.url + "a.png";
 			loader.startLoading(url, w => got = w, () => failed++, false);
 			until(() => got != null || failed > 0);
-			Assert.Equal(png, File.ReadAllBytes(CommonInfo.imageCachePath() + url.GetHashCode()));
+			Assert.Equal(png, File.ReadAllBytes(CommonInfo.imageCachePath() + Utils.md5Encrypt(url)));
 			loader.startLoading(server.url + "missing.png", w => { }, () => failed++, true);
 			until(() => failed > 0);
 		}
@@ -270,7 +276,7 @@ public class ServicesTests : GameTest, IDisposable
 		Texture2D tex = new Texture2D(2, 2);
 		tex.LoadImage(png);
 		loader.saveImageToLocal(tex, "avatar");
-		Assert.Equal(png, File.ReadAllBytes(CommonInfo.imageCachePath() + "avatar".GetHashCode()));
+		Assert.Equal(png, File.ReadAllBytes(CommonInfo.imageCachePath() + Utils.md5Encrypt("avatar")));
 	}
 
 	[Fact]
