@@ -61,18 +61,18 @@ namespace UnityEngine
 			Physics.step(dt);
 			List<Component> live = liveComponents();
 			foreach (Component c in live)
-				if (!c.started && !c.destroyed && c.isEnabled && c.go.activeInHierarchy) {
+				if (!c.started && running(c)) {
 					c.started = true;
 					object r = send(c, "Start");
 					if (r is IEnumerator e && c is MonoBehaviour mb)
 						startCoroutine(mb, e);
 				}
 			foreach (Component c in live)
-				if (c.started && !c.destroyed && c.isEnabled && c.go.activeInHierarchy)
+				if (c.started && running(c))
 					send(c, "Update");
 			runCoroutines();
 			foreach (Component c in live)
-				if (c.started && !c.destroyed && c.isEnabled && c.go.activeInHierarchy)
+				if (c.started && running(c))
 					send(c, "LateUpdate");
 			foreach (var d in delayed.ToArray())
 				if (Time.time >= d.Value - 1e-5f) {
@@ -89,7 +89,9 @@ namespace UnityEngine
 			Input.endFrame();
 		}
 
-		static List<Component> liveComponents()
+		static bool running(Component c) => !c.destroyed && c.isEnabled && c.go.activeInHierarchy;
+
+		internal static List<Component> liveComponents()
 		{
 			List<Component> r = new List<Component>();
 			foreach (GameObject go in objects.ToArray())

@@ -51,11 +51,9 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> r = new List<T>();
-			foreach (GameObject go in Engine.objects)
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is T t && !c.destroyed)
-							r.Add(t);
+			foreach (Component c in Engine.liveComponents())
+				if (c is T t && !c.destroyed)
+					r.Add(t);
 			return r.ToArray();
 		}
 	}

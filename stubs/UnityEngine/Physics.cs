@@ -115,11 +115,9 @@ namespace UnityEngine
 		static List<Collider> colliders()
 		{
 			List<Collider> r = new List<Collider>();
-			foreach (GameObject go in Engine.objects)
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider col && col.enabled && !c.destroyed)
-							r.Add(col);
+			foreach (Component c in Engine.liveComponents())
+				if (c is Collider col && col.enabled && !c.destroyed)
+					r.Add(col);
 			return r;
 		}
 
