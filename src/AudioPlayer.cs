@@ -72,6 +72,7 @@ public class AudioPlayer : MonoBehaviour {
 		if(null != musicPlayer && null != clip)
 		{
 			musicPlayer.clip				= clip;
+			musicPlayer.volume				= volumn;
 			musicPlayer.Play();
 
 			if(false == Setting.isSoundEnable())

@@ -53,7 +53,7 @@ public class Bullet : MonoBehaviour {
         }
 
         // Ballistic bullets get one impulse and then fly under physics; non-ballistic ones are
-        // placed at once on the first raycast hit and never collide here.
+        // placed at once on the first raycast hit and take it there, or are pooled again on a miss.
         if (gun.gunInfo.ballistic) {
             Rigidbody rigidBody = GetComponent<Rigidbody>();
             FirstPersonCamera gameCamera = MainSceneController.current.gameCamera;
@@ -81,7 +81,10 @@ public class Bullet : MonoBehaviour {
                 print("hit obj = " + hit.collider.name);
                 Debug.DrawLine(ray.origin, hit.point, Color.red);
                 transform.position = hit.point;
+                hitObj(hit.collider.gameObject);
             }
+            else
+                gun.recycleBullet(this);
         }
     }
 

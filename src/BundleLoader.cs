@@ -63,6 +63,7 @@ public class BundleLoader : MonoBehaviour
 		if(null == response) {
 			Debug.Log("asset bundle not found, response = null");
 		} else if(response.error != null) {
+			loadSuccess = false;
 			Debug.Log("asset bundle not found, error = " + response.error);
 		} else {
 			Debug.Log("asset load success");

@@ -258,8 +258,8 @@ public class GameCenterController : MonoBehaviour
 		}
 
 		Social.ReportProgress(achievement.id, achievement.progress, (bool success) => {
-			achievement.completed	= true;
-			Debug.LogFormat("achieve id:{0} report success",achievement.id);
+			achievement.completed	= success;
+			Debug.LogFormat("achieve id:{0} report success:{1}",achievement.id,success);
 		});
 	}
 }

@@ -152,8 +152,10 @@ public class Gun : MonoBehaviour {
     private void preloadBullets()
     {
         GameObject node = MainSceneController.current.bulletCacheNode;
-        // Old bullets are destroyed and the list cleared, so bullets of a previous gun never come
-        // back into this pool.
+        // Bullets still in flight are pooled first, then all old bullets are destroyed and the list
+        // cleared, so bullets of a previous gun never come back into this pool.
+        foreach (Bullet bullet in FindObjectsOfType<Bullet>())
+            recycleBullet(bullet);
         NGUITools.DestroyChildren(node.transform);
         bulletCache.Clear();
         for (int index = 0; index < 50; index++)

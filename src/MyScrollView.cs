@@ -85,10 +85,10 @@ public class MyScrollView : MonoBehaviour
 			Vector3 toPos = transform.InverseTransformPoint(t.position);
 			float dist = Vector3.Distance(toPos, panelCenter);
 
-			// Items more than half a panel from the centre keep their current scale, so one that
-			// leaves the range mid-scroll stays at its last value.
+			// Items more than half a panel from the centre go back to their original scale.
 			if (dist > panelWidth * 0.5f)
 			{
+				t.localScale = Vector3.one;
 				continue;
 			}
 

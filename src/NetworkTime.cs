@@ -120,7 +120,7 @@ public class NetworkTime : MonoBehaviour
 			var addresses			= Dns.GetHostEntry(ntpServer).AddressList;
 
 			var ipEndPoint = new IPEndPoint(addresses[0], 123);
-			var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			
 			socket.Connect(ipEndPoint);
 			

@@ -208,8 +208,9 @@ public class Player : MonoBehaviour
 			if(null!=_moveTween)
 			{
 				_moveTween.Kill();
+				model.setWalking (false);
 			}
-			// Instant moves never set isMoving or walking state.
+			// Instant moves never set isMoving, and stop the walk of a move they cut short.
 			transform.position = pos;
 			if (null!=completion)
 			{

@@ -91,10 +91,11 @@ public class Skill_Bolt : Skill {
 
 			AudioPlayer.current.playSound("UltimateLightingBolt",1.0f);
 			
-			// Each jump waits 0.1 seconds; the skill object itself is not destroyed here.
+			// Each jump waits 0.1 seconds; the skill object is destroyed when the chain ends.
 			yield return new WaitForSeconds(0.1f);
 
 
 		}
+		Destroy(gameObject);
 	}
 }

@@ -72,7 +72,7 @@ public class UserData : MonoBehaviour {
         if (savePath == null) return;
         
         Debug.LogFormat("UserData=> 正在序列化数据到本地文件:{0}", savePath);
-		FileStream fs = new FileStream (savePath, FileMode.OpenOrCreate);
+		FileStream fs = new FileStream (savePath, FileMode.Create);
         BinaryFormatter serializer = new BinaryFormatter();
 		try {
 			serializer.Serialize(fs, userInfo);
@@ -93,6 +93,7 @@ public class UserData : MonoBehaviour {
 				userInfo = (Hashtable)serializer.Deserialize(fs);
 			} catch (SystemException e) {
 				Debug.LogError("UserData=> Fail to deserialize, reason:" + e.Message);
+				fs.Close();
 				cleanCache();
 				userInfo = null;
 			} finally {

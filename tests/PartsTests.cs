@@ -148,7 +148,7 @@ public class PartsTests : GameTest
 		List<GameObject> centred = new List<GameObject>();
 		view.onCenterBegin = centred.Add;
 		step();
-		Assert.Equal(new[] { 1.5f, 1.25f, 1f, 0.5f, 1f }, Array.ConvertAll(items, t => t.localScale.x));
+		Assert.Equal(new[] { 1.5f, 1.25f, 1f, 1f, 1f }, Array.ConvertAll(items, t => t.localScale.x));
 
 		// Dragged as NGUI drags: the panel moves, its clip region stays.
 		Action<float> scroll = x => { panel.transform.localPosition += new Vector3(x, 0, 0); panel.clipOffset -= new Vector2(x, 0); };
@@ -234,8 +234,9 @@ public class PartsTests : GameTest
 		run(2.6f);
 		Assert.True(t.position == new Vector3(3, 0, 4) && done == 1 && !p.isMoving && anim.state == "Idle");
 		p.moveToPos(t.position, () => done++);
+		p.moveToPos(Vector3.one);
 		p.moveToPos(Vector3.zero, () => done++, false);
-		Assert.True(done == 3 && !p.isMoving && t.position == Vector3.zero);
+		Assert.True(done == 3 && !p.isMoving && t.position == Vector3.zero && anim.state == "Idle");
 		p.moveToPos(new Vector3(0, 0, 10), () => done++);
 		run(1);
 		p.stopMove();

@@ -102,6 +102,8 @@ public class ShootingTests : GameTest
 		shoot(102, body(b), 1.5f);
 		Assert.Equal(20, b.hp);
 		Assert.Equal(50, pooled());
+		shoot(102, new Vector3(0, 60, 100), 1);
+		Assert.Equal(50, pooled());
 		shoot(101, new Vector3(0, 6, 100), 1);
 		Assert.Equal(49, pooled());
 		run(1);
