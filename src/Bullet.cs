@@ -279,12 +279,12 @@ public class Bullet : MonoBehaviour {
             Transform enemyBody = enemy.findEnemyBody();
             obj.transform.position = enemyBody.position;
             obj.transform.parent = enemyBody;
-            Debuff debuff1 = obj.AddComponent<Debuff>();
-            debuff1.debuffName = "Icy";
-            debuff1.effectName = "FrozenEffect";
-            debuff1.target = enemy;
-            debuff1.moveSlow = 0.5f;
-            debuff1.totalTime = 3;
+            Debuff newDebuff = obj.AddComponent<Debuff>();
+            newDebuff.debuffName = "Icy";
+            newDebuff.effectName = "FrozenEffect";
+            newDebuff.target = enemy;
+            newDebuff.moveSlow = 0.5f;
+            newDebuff.totalTime = 3;
         }
     }
 
@@ -300,13 +300,13 @@ public class Bullet : MonoBehaviour {
             Transform enemyBody = enemy.findEnemyBody();
             obj.transform.position = enemyBody.position;
             obj.transform.parent = enemyBody;
-            Debuff debuff1 = obj.AddComponent<Debuff>();
-            debuff1.debuffName = "Burn";
-            debuff1.effectName = "BurnEffect";
-            debuff1.target = enemy;
-            debuff1.dotDamage = Mathf.FloorToInt(gun.gunInfo.damage * 0.33f);
-            debuff1.dotCycle = 1;
-            debuff1.totalTime = 3;
+            Debuff newDebuff = obj.AddComponent<Debuff>();
+            newDebuff.debuffName = "Burn";
+            newDebuff.effectName = "BurnEffect";
+            newDebuff.target = enemy;
+            newDebuff.dotDamage = Mathf.FloorToInt(gun.gunInfo.damage * 0.33f);
+            newDebuff.dotCycle = 1;
+            newDebuff.totalTime = 3;
         }
     }
 

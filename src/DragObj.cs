@@ -53,12 +53,12 @@ public class DragObj : MonoBehaviour
 		
 	private Vector3 get3rdPoint (Vector3 p1, Vector3 p2, float y, bool snip)
 	{
-		float y3rd = p1.x + (p2.x - p1.x) * (y - p1.y) / (p2.y - p1.y);
+		float x3rd = p1.x + (p2.x - p1.x) * (y - p1.y) / (p2.y - p1.y);
 		float z3rd = p1.z + (p2.z - p1.z) * (y - p1.y) / (p2.y - p1.y);
 		if (snip) {
-			return new Vector3 (Mathf.RoundToInt (y3rd), Mathf.RoundToInt (y), Mathf.RoundToInt (z3rd));
+			return new Vector3 (Mathf.RoundToInt (x3rd), Mathf.RoundToInt (y), Mathf.RoundToInt (z3rd));
 		}
-		return new Vector3 (y3rd, y, z3rd);		
+		return new Vector3 (x3rd, y, z3rd);		
 	}
 	
 	private Vector3 checkRange (Vector3 pos)

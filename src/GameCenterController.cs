@@ -130,7 +130,7 @@ public class GameCenterController : MonoBehaviour
 		}
 	}
 
-    public void reportHighCombo(int bestTime)
+    public void reportHighCombo(int highCombo)
     {
         if (!isValid())
         {

@@ -162,13 +162,13 @@ public static class Utils{
 	}
 
 	public static TextAsset loadCSVFromAssetBundle(string csvPath) {
-		TextAsset taset = null;
+		TextAsset textAsset = null;
 
 		// Loads from Resources under CommonData/; returns null when no TextAsset is found at that
 		// path.
 		string path = string.Format("CommonData/{0}", csvPath);
-		taset = Resources.Load(path) as TextAsset;
-		return taset;
+		textAsset = Resources.Load(path) as TextAsset;
+		return textAsset;
 	}
 
 	public static List<Hashtable> readCommonDataCSV(string csvPath) {
