@@ -132,7 +132,7 @@ public class AdsController : MonoBehaviour
 
     void playVungleAds(kRewardType type, AdsCallback success, AdsCallback failure)
     {
-        string alertTitle = string.Empty; ;
+        string alertTitle = string.Empty;
         string alertText = string.Empty;
         switch (type)
         {

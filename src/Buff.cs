@@ -19,7 +19,7 @@ public class Buff : MonoBehaviour {
 
 	void Start() {
 		if (Utils.isValidString(buffName)) {
-			base.gameObject.name = buffName;
+			gameObject.name = buffName;
 		}
 
 		// Runs before this buff joins the list, so it cannot find and remove itself.
@@ -38,7 +38,7 @@ public class Buff : MonoBehaviour {
 
 	public void removeSelf() {
 		MainSceneController.current.buffList.Remove(this);
-		Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 

@@ -32,7 +32,7 @@ public static class CommonUI
 	public static void setVisible (this GameObject obj, bool val)
 	{
 		if (val) {
-			obj.transform.localScale = new Vector3 (1, 1, 1);
+			obj.transform.localScale = Vector3.one;
 		} else {
 			obj.transform.localScale = Vector3.zero;
 		}

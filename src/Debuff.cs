@@ -25,12 +25,12 @@ public class Debuff : MonoBehaviour {
 		GameObject prefab = CommonUI.loadPrefabFromAssetBundle("Effects",effectName);
 		if (prefab != null) {
 			effect = Instantiate(prefab) as GameObject;
-			CommonUI.addChild(base.gameObject,effect);
+			CommonUI.addChild(gameObject,effect);
 			effect.name = "Effect";
 		}
 		
 		if (Utils.isValidString(debuffName)) {
-			base.gameObject.name = debuffName;
+			gameObject.name = debuffName;
 		}
 
 		// Must run before this debuff is added to target.debuffList, or it would remove itself.
@@ -49,7 +49,7 @@ public class Debuff : MonoBehaviour {
 	public void removeSelf() {
 		target.debuffList.Remove(this);
 		
-		Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 

@@ -97,7 +97,7 @@ public class MyScrollView : MonoBehaviour
 			float percent = 1f - dist / (panelWidth * 0.5f);
 			float scaleDelta = midItemScale - 1f;
 			float newScale = scaleDelta * percent;
-			t.localScale = new Vector3(1, 1, 1) * (1f + newScale);
+			t.localScale = Vector3.one * (1f + newScale);
 
 		}
 	}

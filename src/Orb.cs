@@ -49,7 +49,7 @@ public class Orb : MonoBehaviour
 	public void shoot() 
 	{
 		//初始目标位置
-		dstPos = target.position + new Vector3(0, 1, 0);
+		dstPos = target.position + Vector3.up;
 		
 		//开始出发
 		StartCoroutine(doPersueTask());
@@ -62,7 +62,7 @@ public class Orb : MonoBehaviour
 			if(target != null) {
 				// Aims one unit above the target's pivot. If the target is destroyed mid-flight,
 				// the last known point is kept so the orb still lands.
-				dstPos = target.position + new Vector3(0, 1, 0);
+				dstPos = target.position + Vector3.up;
 			}
 			
 			transform.LookAt(dstPos);

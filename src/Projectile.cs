@@ -47,7 +47,7 @@ public class Projectile : MonoBehaviour
 	public void shoot() 
 	{
 		//初始目标位置
-		dstPos = target.position + new Vector3(0, 1, 0);
+		dstPos = target.position + Vector3.up;
 		//开始出发
 		StartCoroutine(doPersueTask());
 	}
@@ -61,7 +61,7 @@ public class Projectile : MonoBehaviour
 		{
 			//更新目标落点坐标
 			if(target != null) {
-				dstPos = target.position + new Vector3(0, 1, 0);
+				dstPos = target.position + Vector3.up;
 			}
 			
 			//计算距离

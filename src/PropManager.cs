@@ -14,7 +14,7 @@ public class PropManager
 		// The instance initializer has already run, so the list is always null here and is loaded
 		// exactly once.
 		if(null == _instance._propList) {
-        	(_instance).loadPropList();
+        	_instance.loadPropList();
 		}
     }
     

@@ -51,7 +51,7 @@ public class Skill_Bolt : Skill {
 			// The first target is searched within firstRange and on screen; each jump after that
 			// uses jumpRange from the last enemy hit.
 			float range = (enemyCnt == 0 ? firstRange : jumpRange);
-			bool inScreen = (0 == enemyCnt ? true : false);
+			bool inScreen = (0 == enemyCnt);
 
 			// Earlier targets are excluded, so the chain never hits an enemy twice; it ends when
 			// no new enemy is in range.
