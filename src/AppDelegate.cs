@@ -9,7 +9,7 @@ public class AppDelegate : MonoBehaviour
 	public enum kPublisher
 	{
 		editor	 = 0,	 //编辑器
-		iOSAppStore		 = 1,	 //iOPublisher.iOS.AppStore
+		iOSAppStore		 = 1,	 //iOS.AppStore
 		androidGooglePlay	 = 2,	 //Android.GooglePlay
 		androidTaptap	 = 3,	 //Android.Taptap
 	}

@@ -24,10 +24,6 @@ public class Player : MonoBehaviour
 	protected GameObject uiCamera;
 	private GameObject nameBoardPlaceholder;
 
-	/// <summary>
-	/// Move speed is fixed at one unit per second, so a move's duration in seconds equals its
-	/// distance.
-	/// </summary>
 	public const float kScaleInRoom = 0.6f;
 	public const float kMoveRangeDefault = 10f;
 
@@ -177,6 +173,8 @@ public class Player : MonoBehaviour
 
 		if (animated)
 		{
+			// Move speed is fixed at one unit per second, so a move's duration in seconds equals its
+			// distance.
 			float speed = 1f;
 
 			float duration = distance / speed;
